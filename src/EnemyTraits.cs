@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EnemyTraits {
+	/// <summary>
+	/// Trait names stored in Enemy.enemyTraits and compared as strings.
+	/// </summary>
+	public static string FLYING = "FLYING";
+	public static string GROUNDED = "GROUNDED";
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using EvvaVo2;
+
+public class Puckman : Enemy {
+	public Puckman() { 
+		
+	}
+
+	public override void SetupClass() {
+		base.Speed *= SpeedMultiplier;
+		enemyTraits.Add(EnemyTraits.GROUNDED);
+		base.SetupClass();
+	}
+}

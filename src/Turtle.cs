@@ -1,0 +1,14 @@
+using UnityEngine;
+using EvvaVo2;
+
+public class Turtle : Enemy {
+	public Turtle() { 
+		
+	}
+
+	public override void SetupClass() {
+		base.Speed *= SpeedMultiplier;
+		enemyTraits.Add(EnemyTraits.GROUNDED);
+		base.SetupClass();
+	}
+}
