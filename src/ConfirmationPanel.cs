@@ -21,7 +21,7 @@ public class ConfirmationPanel : MonoBehaviour {
 	/// <summary>
 	/// Adds listeners on every call, so calling it twice fires the callbacks twice.
 	/// </summary>
-	public void SetupClass(Callback onConf, Callback onCanc){
+	public void SetupClass(Callback onConf, Callback onCanc = null){
 		confirm_btn.onClick.AddListener(onConfirm);
 		cancel_btn.onClick.AddListener(onCancel);
 		this.ConfirmCallback = onConf;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using EnemyExtensions;
 
 /// <summary>
 /// Script for one enemy on a grid path. The EnemyHandler assigns path, tileSize, gameplay, health

@@ -135,7 +135,7 @@ public class Gameplay : MonoBehaviour {
 				if (saveData.adUpgradeButtonCooldown < 0) {
 					saveData.adUpgradeButtonCooldown = 0;
 				}
-				bonusUpgradeVideoButton.GetComponent<BonusAd_UpgradeTowerVideo>().cooldown = saveData.adUpgradeButtonCooldown;
+				bonusUpgradeVideoButton.GetComponent<BonusUpgrade_Button>().cooldown = saveData.adUpgradeButtonCooldown;
 			}
 		}
 	}
@@ -201,7 +201,7 @@ public class Gameplay : MonoBehaviour {
 	}
 
 	public void UpgradeTapDamage() {
-		int cost = CalculationUtils.CalculateUpgradeCost_TapDamage(GameplayStats.tap_damage_LEVEL);
+		int cost = CalculationUtils.CalculateUpgradeCost_TapDamage(GameplayStats.tap_damage_LEVEL + 1);
 
 		if (cost <= coinAmount) {
 			GameplayStats.achievementStats.damageUpgradeTimes++;
@@ -260,7 +260,7 @@ public class Gameplay : MonoBehaviour {
 		string[] entries = new string[] {
 			null,null,null,
 			"K","K","K",
-			"M","M","B",
+			"M","M","M",
 			"B",null
 		};
 
@@ -276,7 +276,7 @@ public class Gameplay : MonoBehaviour {
 				if (prepend == "M")
 					power = 6;
 				if (prepend == "B")
-					power = 5;
+					power = 9;
 
 				coinAmount /= Mathf.Pow(10, power);
 			}

@@ -156,9 +156,10 @@ public class Shop : MonoBehaviour
             return;
         }
         else{
-            // Confirm later relies on this tile. If no tile is free, the state stays unchanged and
-            // the coin UI remains.
+            // Confirm builds at the item's tile, so the item is set onto this one. If no tile is
+            // free, the state stays unchanged and the coin UI remains.
             gameplay.towerHandler.selectedPlacementTile = emptyPlacementTile;
+            selectedSlot.slotItem.SetGridPosition(new Vector2(emptyPlacementTile.gridNode.gridX, emptyPlacementTile.gridNode.gridY));
         }
 
         ShowUI (UI_STATE_confirm);

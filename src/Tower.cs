@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using EnemyExtensions;
 
 /// <summary>
 /// Serialized record of one tower. Its fields mirror SaveTower and are copied back unchanged by
@@ -300,7 +301,7 @@ public class Tower : GridObject
 
     public virtual void PlayFireAnim()
     {
-
+        Fire();
     }
 
     protected virtual bool CanFire()

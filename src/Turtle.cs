@@ -1,5 +1,6 @@
 using UnityEngine;
 using EvvaVo2;
+using EnemyExtensions;
 
 public class Turtle : Enemy {
 	public Turtle() { 

@@ -250,8 +250,6 @@ public class WaveHandler : MonoBehaviour {
     }
     
     public void TickClass() {
-        chest.UpdateChest();
-
 		if (waveComplete == false) {
 			// Completion is only judged on the highest reached wave, and waveReached is bumped
 			// before FinishWave reads it.
@@ -262,6 +260,7 @@ public class WaveHandler : MonoBehaviour {
 				}
 			}
 		}
+        chest.UpdateChest();
 
         if (enemyHandler.enemiesKilled >= GameplayStats.achievementStats.enemiesKilledInSingleWave) {
              GameplayStats.achievementStats.enemiesKilledInSingleWave = enemyHandler.enemiesKilled;

@@ -19,7 +19,7 @@ public class WaveValues {
 	public float enemySpawnData_pickChance_Start = 10f;
 	public float enemySpawnData_pickChance_Increment = 10f;
 
-	public List<string> GetEnemyUnlockOrder() {
+	public string[] GetEnemyUnlockOrder() {
 		List<string> entries = new List<string>();
 
 		while (entries.Count < enemyIDs.Length) {
@@ -38,6 +38,6 @@ public class WaveValues {
 			entries.Add(lowestData.enemyID);
 		}
 
-		return entries;
+		return entries.ToArray();
 	}
 }

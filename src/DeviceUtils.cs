@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace EvvaVo2 {
+	public static class DeviceUtils {
+		public static int GetMaxTextureSize() {
+			return SystemInfo.maxTextureSize;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+[CollectionDefinition("engine")]
+public class EngineCollection { }
