@@ -89,7 +89,7 @@ public static class Prefabs
 			Make.Art(root.transform, "tile_id_MIDDLE", 1, 1, 0.5f, -0.5f);
 			GameObject place = Make.Go("Placement Tile", root.transform, 0.5f, -0.5f);
 			Make.Art(place.transform, "Grid_Empty", 1, 1);
-			Make.Box(place, 1, 1);
+			// No collider: its OnMouseUp calls OnClick, which only the unstarted TowerPlacementUI sets.
 			place.AddComponent<PlacementTile>();
 			Tile tile = root.AddComponent<Tile>();
 			tile.tile_id_LEFT_START = Make.Spr("tile_id_LEFT_START", 1, 1);

@@ -27,6 +27,8 @@ public static class Program
 
 	public static int Main(string[] args)
 	{
+		// The device's largest texture size (SystemInfo.maxTextureSize), e.g. MAX_TEXTURE_SIZE=4096 for HD.
+		if (int.TryParse(Environment.GetEnvironmentVariable("MAX_TEXTURE_SIZE"), out int size)) { SystemInfo.maxTextureSize = size; }
 		Setup(args.Length > 0 ? args[0] : "loading");
 		string line;
 		while ((line = Console.ReadLine()) != null) {

@@ -109,7 +109,7 @@ public class BonusUpgrade_Button : MonoBehaviour {
 			hours++;
 		}
 
-		if (minutes == 0) {
+		if (minutes == 0 && hours == 0) {
 			// Under a minute still reads as 1m rather than 0m.
 			minutes = 1;
 		}
@@ -194,6 +194,8 @@ public class BonusUpgrade_Button : MonoBehaviour {
 		gameplay.towerHandler.towerArray[towerID].UpgradeTower();
 		isHighlighting = false;
 		GameplayStats.mouseDisabled = false;
+		// Undoes the pause from OnClick, as the ad buttons do once their clip ends.
+		gameplay.ResumeGame ();
 	}
 
 	void HighlightTower() {

@@ -486,8 +486,9 @@ public class Enemy : MonoBehaviour
 		// Each call restarts a 2-second countdown that UpdateMovement decrements.
 		resetSpeedMod = 2f;
 
-		// Only a lower value replaces the current one, so the strongest slow wins.
-		if (SpeedModifier > val){
+		// Only a lower value replaces the current one, so the strongest slow wins; 1, the reset
+		// when the countdown ends, always does.
+		if (SpeedModifier > val || val == 1f){
 			SpeedModifier = val;
 		}
 

@@ -254,7 +254,7 @@ public class EnemyHandler : MonoBehaviour
     public void CreateBoss()
     {
         GameObject enemy = CreateEnemy();
-        enemy.GetComponent<Enemy>().Speed = gameplay.enemyValues.bossData.Speed.BASE_VALUE;
+        enemy.GetComponent<Enemy>().SPEED = gameplay.enemyValues.bossData.Speed.BASE_VALUE;
 
         float baseHealth = CalculationUtils.CalculateEnemyHealth(waveHandler.waveID);
         float baseCoins = CalculationUtils.CalculateEnemyCoins(waveHandler.waveID);

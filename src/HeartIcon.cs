@@ -41,6 +41,7 @@ public class HeartIcon : MonoBehaviour {
   }
 
   public void StartHeart () { 
+    heartStopped = false;
   }
 
   /// <summary>

@@ -103,8 +103,7 @@ public class Map : MonoBehaviour
 
         if (pathData.requiredPoints.Count > 0)
         {
-            CreateLongPath(pathData);
-            return null;
+            return CreateLongPath(pathData);
         }
         Pathfinding_Path path = new Pathfinding_Path();
         pathsGenerated.Add(path);
@@ -128,7 +127,7 @@ public class Map : MonoBehaviour
     PathLong ConvertPathToPathLong(Pathfinding_Path path)
     {
         PathLong newPath = new PathLong();
-
+        path.RemovePath();
         newPath.SetupPath(path.pathData, grid, FoundPath, ErrorPath);
 
         return newPath;
