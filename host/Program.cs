@@ -13,7 +13,7 @@ public static class Program
 	const string Help =
 		"help                 this list\n" +
 		"wait N               run N frames (1/60 s each)\n" +
-		"screen               every active Text with its path, every collider with its screen position\n" +
+		"screen               every active Text with its path, the map's tiles, every collider with its screen position\n" +
 		"click PATH           press the UI button at PATH (when active and interactable)\n" +
 		"tap X Y              press and release mouse button 0 (a touch) at screen point X Y\n" +
 		"down X Y | move X Y | up X Y   press, drag, release mouse button 0\n" +
@@ -138,6 +138,16 @@ public static class Program
 		else { button.onClick.Invoke(); }
 	}
 
+	// A tile as drawn: the path editor colours the start green and the end red, and a path tile
+	// wears a path sprite.
+	static char Drawn(Tile tile)
+	{
+		SpriteRenderer art = tile.transform.GetChild(0).GetComponent<SpriteRenderer>();
+		if (art.color == Color.green) { return 'S'; }
+		if (art.color == Color.red) { return 'E'; }
+		return art.sprite == tile.tile_id_MIDDLE ? '.' : '#';
+	}
+
 	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
 	static void PrintScreen()
@@ -147,6 +157,11 @@ public static class Program
 		foreach (GameObject go in objects) {
 			Text text = go.GetComponent<Text>();
 			if (text != null && text.enabled) { Console.WriteLine("text " + PathOf(go.transform) + " = \"" + text.text.Replace("\n", "\\n") + "\""); }
+		}
+		Tile[] tiles = objects.Select(g => g.GetComponent<Tile>()).Where(t => t != null).ToArray();
+		if (tiles.Length > 0) { Console.WriteLine("map (# path, S start, E end):"); }
+		foreach (var row in tiles.GroupBy(t => t.gridNode.gridY).OrderBy(r => r.Key)) {
+			Console.WriteLine("  " + string.Concat(row.OrderBy(t => t.gridNode.gridX).Select(Drawn)));
 		}
 		foreach (GameObject go in objects) {
 			Collider2D collider = go.GetComponent<Collider2D>();

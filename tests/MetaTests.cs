@@ -38,7 +38,7 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void J13_QuestScreenListsEveryAchievementAndAGoalReachedRaisesItsLevelAndPulsesTheButton()
+	public void QuestScreenListsEveryAchievementAndAGoalReachedRaisesItsLevelAndPulsesTheButton()
 	{
 		Play.Start();
 		Play.Run("wait 60", "click " + Bonus + "Bonus Ad/ad_button", "wait 120");
@@ -56,7 +56,7 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void J14_SettingScreenShowsSoundAndLastEnemyHealthAndMMutesSoundsAndMusic()
+	public void SettingScreenShowsSoundAndLastEnemyHealthAndMMutesSoundsAndMusic()
 	{
 		Play.Start();
 		string on = Play.Run("wait 60", "click HUD/Setting/Button", "screen");
@@ -82,7 +82,7 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void J15_SavedEveryFiveSecondsAtWaveStartAndOnQuitAndARestartRestoresTheGame()
+	public void SavedEveryFiveSecondsAtWaveStartAndOnQuitAndARestartRestoresTheGame()
 	{
 		string data = Play.Start();
 		Play.Run(EarnAndBuild);
@@ -129,7 +129,7 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void J16_AfterTimeAwayThePausedGameOffersTheTowersCoinsAndCollectDropsThemAtTheTowers()
+	public void AfterTimeAwayThePausedGameOffersTheTowersCoinsAndCollectDropsThemAtTheTowers()
 	{
 		string data = Play.Start();
 		Play.Run(EarnAndBuild);
@@ -179,7 +179,7 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void J17_TheCoinAdOffersCoinsAndAFinishedClipDropsThemAndStartsTheCooldown()
+	public void TheCoinAdOffersCoinsAndAFinishedClipDropsThemAndStartsTheCooldown()
 	{
 		Play.Start();
 		string before = Play.Run("wait 60", "screen");
@@ -225,7 +225,7 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void J18_FreeUpgradeHighlightsTowersThenUpgradesOneAndTheVideoClipGrantsAnother()
+	public void FreeUpgradeHighlightsTowersThenUpgradesOneAndTheVideoClipGrantsAnother()
 	{
 		Play.Start();
 		string none = Play.Run("wait 60", "screen");
@@ -236,6 +236,7 @@ public class MetaTests
 		Play.Run("click " + Bonus + "Free Upgrade/ad_button");
 		int[] glowing = Enumerable.Range(0, 500).Select(i => { Play.Run("wait 1"); return glows[0].activeSelf ? 0 : glows[1].activeSelf ? 1 : -1; }).ToArray();
 		string counting = Play.Run("screen");
+		bool paused = Play.Game.gamePaused;
 		int levels = Play.Game.towerHandler.towerArray.Sum(t => t.towerLevel);
 		Play.Run("click HUD/Edit/Button", "click HUD/Battle/Button", "click " + Bonus + "Free Upgrade Video/ad_button", "wait 500");
 
@@ -245,6 +246,7 @@ public class MetaTests
 		Assert.Contains(1, glowing);
 		Assert.True(glowing.Skip(1).Zip(glowing, (a, b) => a != b).Count(c => c) >= 10);
 		Assert.Equal(3, levels);
+		Assert.False(paused);
 		Assert.Contains("Free Upgrade/Text = \"1 h 59m\"", counting);
 		Assert.Equal(4, Play.Game.towerHandler.towerArray.Sum(t => t.towerLevel));
 		Assert.Matches("^4 m [0-9]+s$", Play.Text("Free Upgrade Video/Text"));
@@ -273,7 +275,7 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void J19_EscapeSavesAndQuits()
+	public void EscapeSavesAndQuits()
 	{
 		string data = Play.Start();
 		Play.Run("wait 60");
@@ -287,7 +289,7 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void J20_ADeviceWithTexturesOver2048GetsHDElseSD()
+	public void ADeviceWithTexturesOver2048GetsHDElseSD()
 	{
 		try {
 			SystemInfo.maxTextureSize = 4096;
@@ -307,7 +309,7 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void J21_SignsInWithTheDeviceIdAtStartAndLogsIt()
+	public void SignsInWithTheDeviceIdAtStartAndLogsIt()
 	{
 		string device = SystemInfo.deviceUniqueIdentifier;
 		try {
