@@ -59,7 +59,6 @@ namespace UnityEngine
 			pendingAsync = null;
 			quitRequested = false;
 			Time.time = 0;
-			Time.frameCount = 0;
 			Input.Reset();
 			Physics2D.Reset();
 		}
@@ -238,7 +237,6 @@ namespace UnityEngine
 		{
 			inFrame = true;
 			Time.time += Time.deltaTime;
-			Time.frameCount++;
 			Input.BeginFrame();
 
 			foreach (MonoBehaviour b in behaviours.ToArray()) {
@@ -337,7 +335,6 @@ namespace UnityEngine
 	{
 		public static float deltaTime = 1f / 60f;
 		public static float time;
-		public static int frameCount;
 	}
 
 	public static class Application

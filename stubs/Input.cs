@@ -16,7 +16,6 @@ namespace UnityEngine
 	{
 		public TouchPhase phase;
 		public Vector2 position;
-		public int fingerId;
 	}
 
 	public static class Input

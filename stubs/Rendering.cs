@@ -18,7 +18,7 @@ namespace UnityEngine
 		public Rect rect;
 		public float pixelsPerUnit = 100f;
 
-		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)); } }
+		public Bounds bounds { get { return new Bounds(new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)); } }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
@@ -46,7 +46,7 @@ namespace UnityEngine
 			{
 				Vector3 size = sprite == null ? Vector3.zero : sprite.bounds.size;
 				Vector3 scale = transform.lossyScale;
-				return new Bounds(transform.position, new Vector3(Math.Abs(size.x * scale.x), Math.Abs(size.y * scale.y), 0));
+				return new Bounds(new Vector3(Math.Abs(size.x * scale.x), Math.Abs(size.y * scale.y), 0));
 			}
 		}
 	}
@@ -61,12 +61,9 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
-		public int samples;
-		public int frequency;
-
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
-			return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
+			return new AudioClip { name = name };
 		}
 	}
 

@@ -2,7 +2,6 @@
 // no video and no network. The ad stand-in ends every clip with `result` (Finished unless a test
 // sets another); the sign-in stand-in signs a custom id in locally.
 using System;
-using System.Collections.Generic;
 using PlayFab.ClientModels;
 
 namespace UnityEngine.Advertisements
@@ -44,7 +43,6 @@ namespace PlayFab.ClientModels
 	public class LoginResult
 	{
 		public string PlayFabId;
-		public bool NewlyCreated;
 	}
 }
 
@@ -53,22 +51,18 @@ namespace PlayFab
 	public class PlayFabError
 	{
 		public string ErrorMessage;
-		public string GenerateErrorReport() { return ErrorMessage; }
 	}
 
 	public static class PlayFabClientAPI
 	{
-		static readonly HashSet<string> accounts = new HashSet<string>();
-
 		public static void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback)
 		{
-			if (string.IsNullOrEmpty(request.CustomId) || (!request.CreateAccount && !accounts.Contains(request.CustomId))) {
-				errorCallback(new PlayFabError { ErrorMessage = string.IsNullOrEmpty(request.CustomId) ? "Invalid input parameters" : "User not found" });
+			if (string.IsNullOrEmpty(request.CustomId)) {
+				errorCallback(new PlayFabError { ErrorMessage = "Invalid input parameters" });
 				return;
 			}
-			bool created = accounts.Add(request.CustomId);
 			string id = Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(request.CustomId))).Substring(0, 16);
-			resultCallback(new LoginResult { PlayFabId = id, NewlyCreated = created });
+			resultCallback(new LoginResult { PlayFabId = id });
 		}
 	}
 }
