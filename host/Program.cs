@@ -48,8 +48,6 @@ public static class Program
 		Screen.width = 1080;
 		Screen.height = 1920;
 		Time.deltaTime = 1f / 60f;
-		// The player creates its data folder before the game runs.
-		System.IO.Directory.CreateDirectory(Application.persistentDataPath);
 		GameplayStats.tap_damage_LEVEL = 1;
 		GameplayStats.soundMuted = false;
 		GameplayStats.mouseDisabled = false;
