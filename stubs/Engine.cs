@@ -340,7 +340,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static int targetFrameRate = -1;
-		static string dataPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "game");
+		static string dataPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile, Environment.SpecialFolderOption.DoNotVerify), ".local", "share", "game");
 
 		// The engine makes this folder on first use.
 		public static string persistentDataPath
