@@ -13,7 +13,8 @@ public static class Program
 	const string Help =
 		"help                 this list\n" +
 		"wait N               run N frames (1/60 s each)\n" +
-		"screen               every active Text with its path, the map's tiles, every collider with its screen position\n" +
+		"screen               every active Text with its path, each HUD button's notification that shows, the map's tiles,\n" +
+		"                     every collider with its screen position\n" +
 		"click PATH           press the UI button at PATH (when active and interactable)\n" +
 		"tap X Y              press and release mouse button 0 (a touch) at screen point X Y\n" +
 		"down X Y | move X Y | up X Y   press, drag, release mouse button 0\n" +
@@ -155,6 +156,10 @@ public static class Program
 		foreach (GameObject go in objects) {
 			Text text = go.GetComponent<Text>();
 			if (text != null && text.enabled) { Console.WriteLine("text " + PathOf(go.transform) + " = \"" + text.text.Replace("\n", "\\n") + "\""); }
+		}
+		foreach (GameObject go in objects) {
+			HUD_Btn hudButton = go.GetComponent<HUD_Btn>();
+			if (hudButton != null && hudButton.isShown) { Console.WriteLine("notification " + PathOf(go.transform)); }
 		}
 		Tile[] tiles = objects.Select(g => g.GetComponent<Tile>()).Where(t => t != null).ToArray();
 		if (tiles.Length > 0) { Console.WriteLine("map (# path, S start, E end):"); }

@@ -629,8 +629,9 @@ public class Enemy : MonoBehaviour
 		{
 			GameplayStats.achievementStats.enemyKills ++;
 
-			// Counts kills made while the enemy stands on an end node.
-			if (path.GetPathNodes()[pathID].isEndNode)
+			// Counts kills made while the enemy stands on an end node. Past the last node, pathID
+			// equals the node count and the enemy stands on the last node.
+			if (path.GetPathNodes()[Mathf.Min(pathID, path.GetPathNodes().Count - 1)].isEndNode)
 			{
 				GameplayStats.achievementStats.lastTileCreepKill ++;
 			}

@@ -157,11 +157,10 @@ public class UpgradeUI : MonoBehaviour {
             GameObject confObj  = (Instantiate(confirmationPrefab, Vector2.zero, Quaternion.identity) as GameObject);
             sellPanel           = confObj.gameObject.GetComponent<ConfirmationPanel>();
             sellPanel.transform.SetParent (GameObject.Find("Canvas/Screens/Edit Screen/Gameplay/Towers/UI").transform);
+            // setup panel once: SetupClass adds its listeners on every call.
+            sellPanel.SetupClass(SellTower);
         }
 
-        // setup panel
-
-        sellPanel.SetupClass(SellTower);
         sellPanel.desc_tf.text      = "Are you sure you want to sell this tower?";
         // This rounds to a whole number, while sellPrice truncates. The two can differ by one
         // coin.

@@ -23,11 +23,11 @@ public static class Utils_ValueTween {
 
 	/// <summary>
 	/// The z rotation that faces target from fromPos, reached from current by at most speed degrees a
-	/// second.
+	/// frame at 60 fps.
 	/// </summary>
 	public static Quaternion RotateTo(Vector3 fromPos, Quaternion current, Vector3 target, float speed) {
 		float angle = Mathf.Atan2(target.y - fromPos.y, target.x - fromPos.x) * Mathf.Rad2Deg;
-		return Quaternion.RotateTowards(current, Quaternion.AngleAxis(angle, Vector3.forward), speed * Time.deltaTime);
+		return Quaternion.RotateTowards(current, Quaternion.AngleAxis(angle, Vector3.forward), speed * 60f * Time.deltaTime);
 	}
 
 	public static Vector3 RotateToEulers(Vector3 fromPos, Quaternion current, Vector3 target, float speed) {

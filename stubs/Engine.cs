@@ -185,6 +185,7 @@ namespace UnityEngine
 		static void DestroyNow(Object obj)
 		{
 			if (obj.destroyed) { return; }
+			Physics2D.Leave(obj);
 			if (obj is GameObject go) {
 				foreach (Transform child in go.transform.children.ToArray()) { DestroyNow(child.gameObject); }
 				if (go.transform.parent != null) { go.transform.parent.children.Remove(go.transform); }
@@ -311,13 +312,13 @@ namespace UnityEngine
 
 		static void UnloadScene()
 		{
+			Physics2D.Reset();
 			foreach (GameObject go in sceneObjects) { DestroyNow(go); }
 			sceneObjects = new List<GameObject>();
 			behaviours = new List<MonoBehaviour>();
 			routines = new List<Coroutine>();
 			scheduled = new List<Scheduled>();
 			destroyQueue = new List<KeyValuePair<Object, float>>();
-			Physics2D.Reset();
 		}
 
 		// Destroys the current scene, builds the new one with Awake held back, then gives Awake

@@ -72,6 +72,7 @@ namespace UnityEngine
 		public void SetActive(bool value)
 		{
 			if (active == value) { return; }
+			if (!value) { Physics2D.Leave(this); }
 			active = value;
 			if (value) { Engine.Activated(this); }
 		}

@@ -91,6 +91,23 @@ namespace UnityEngine
 			}
 		}
 
+		// Pairs in contact with obj, a collider, or with a collider on obj or below it, get
+		// OnTriggerExit2D at once as obj is destroyed or deactivated, while both are still alive.
+		internal static void Leave(Object obj)
+		{
+			foreach (var pair in new List<(Collider2D, Collider2D)>(touching)) {
+				if ((Within(pair.Item1, obj) || Within(pair.Item2, obj)) && touching.Remove(pair)) { SendBoth(pair.Item1, pair.Item2, "OnTriggerExit2D"); }
+			}
+		}
+
+		static bool Within(Collider2D c, Object obj)
+		{
+			for (Transform t = c.transform; t != null; t = t.parent) {
+				if (ReferenceEquals(t.gameObject, obj)) { return true; }
+			}
+			return ReferenceEquals(c, obj);
+		}
+
 		// Pairs that start to overlap get OnTriggerEnter2D, pairs that stop (or lose a collider)
 		// OnTriggerExit2D, on every behaviour of both objects.
 		internal static void Triggers()

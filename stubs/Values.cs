@@ -213,6 +213,7 @@ namespace UnityEngine
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Max(float a, float b) { return Math.Max(a, b); }
+		public static int Min(int a, int b) { return Math.Min(a, b); }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : (value > max ? max : value); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }

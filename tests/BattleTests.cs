@@ -192,6 +192,14 @@ public class BattleTests
 		string fought = "";
 		for (int i = 0; i < 40 && !fought.Contains("Damage Text Prefab = \"5\""); i++) { fought = Play.Run("wait 10", "screen"); }
 		Assert.Contains(Battle + "Damage Text Prefab = \"5\"", fought);
+
+		// Its Base faces the enemy that it fires at.
+		Tower turret = Play.Game.towerHandler.towerArray.Single();
+		Enemy aimed = null;
+		for (int i = 0; i < 600 && !(aimed && aimed == turret.target); i++) { aimed = turret.target; Play.Run("wait 1"); }
+		Vector3 aim = aimed.transform.position - turret.transform.position;
+		float turn = (turret.transform.Find("Base").localEulerAngles.z - Mathf.Atan2(aim.y, aim.x) * Mathf.Rad2Deg + 720f) % 360f;
+		Assert.True(turn < 0.5f || turn > 359.5f, "Base off its target by " + turn);
 		Play.Run("wait 600");
 		Assert.DoesNotContain(Battle + "Enemies Text = \"15 / 15\"", Play.Run("screen"));
 		Assert.InRange(Sounds("tower_shoot") - Sounds("projectile_hit"), 0, 1);
@@ -267,6 +275,17 @@ public class BattleTests
 		Play.Run("wait 125");
 		Assert.Equal(1f, first.SpeedModifier);
 		Assert.Equal(first.SPEED, first.Speed);
+
+		// An enemy in range that is not the target, tapped to death, leaves the range at once.
+		Enemy victim = null;
+		for (int i = 0; i < 900 && victim == null; i++) {
+			Play.Run("wait 1");
+			victim = ice.enemiesInRange.Count > 1 ? ice.enemiesInRange.OrderBy(e => e.pathID).First(e => e != ice.target) : null;
+		}
+		for (int i = 0; i < 20 && !victim.isDead; i++) { Tap(victim); }
+		Assert.DoesNotContain(victim, ice.enemiesInRange);
+		Play.Run("wait 30");
+		Play.NoExceptions();
 	}
 
 	[Fact]

@@ -149,7 +149,8 @@ public class EditTests
 		Assert.Equal(new[] { false, true, false }, new[] { "fly", "grnd", "flygrnd" }.Select(Icon));
 		// Worth 50 + 57: a tenth, 10, comes back.
 		Assert.Contains("Sell Button/Amount Text = \"10\"", upgraded);
-		Assert.Contains("Are you sure", Play.Run("click " + Panel + "Sell Button", "screen"));
+		// Pressed twice, the reused panel still pays once.
+		Assert.Contains("Are you sure", Play.Run("click " + Panel + "Sell Button", "click " + Panel + "Sell Button", "screen"));
 		string sold = Play.Run("click " + Sell + "Button_Confirm", "wait 120", "screen");
 		Assert.DoesNotContain("collider Turret", sold);
 		Assert.Contains("Coin Counter/Text = \"403\"", sold);
@@ -186,11 +187,11 @@ public class EditTests
 		Assert.Equal(150, Play.Game.coinAmount);
 		List<float> pulse = Enumerable.Range(0, 120).Select(i => { Play.Run("wait 1"); return icon.localScale.x; }).ToList();
 		Assert.True(pulse.Max() > 1.2f && pulse.Min() < 1.05f);
-		Play.Run(ToEdit, "wait 1");
+		Assert.Contains("notification Canvas/HUD/Edit\n", Play.Run("screen"));
+		Assert.DoesNotContain("notification Canvas/HUD/Edit\n", Play.Run(ToEdit, "screen"));
 		float still = icon.localScale.x;
 		Play.Run("wait 60");
 		Assert.Equal(still, icon.localScale.x);
-		Assert.False(edit.isShown);
 		Play.Run("quit");
 		Play.Start(dataPath: data);
 		Play.Run("wait 60");

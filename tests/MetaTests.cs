@@ -45,7 +45,9 @@ public class MetaTests
 		HUD_Btn quest = GameObject.Find("HUD/Quest").GetComponent<HUD_Btn>();
 		Transform icon = quest.transform.Find("icons/mask/icon");
 		float[] scales = Enumerable.Range(0, 40).Select(i => { Play.Run("wait 1"); return icon.localScale.x; }).ToArray();
+		Assert.Contains("notification Canvas/HUD/Quest\n", Play.Run("screen"));
 		string screen = Play.Run("click HUD/Quest/Button", "screen");
+		Assert.DoesNotContain("notification Canvas/HUD/Quest\n", screen);
 
 		Assert.True(scales.Max() > 1.1f && scales.Min() < scales.Max());
 		Assert.Contains("coinsEarned: 150 / 1000 (level 2)", screen);

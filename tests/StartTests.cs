@@ -170,6 +170,23 @@ public class StartTests
 		Assert.Equal("Wave 1", Shown(screen, "Battle Screen/Wave Text"));
 		Assert.Equal(1, GameplayStats.achievementStats.creepsReachedChest);
 
+		// The next one, its last tap landing as it steps up to the last node, dies there: a
+		// last-tile kill, and it never reaches the chest.
+		Enemy walker = null;
+		for (int i = 0; i < 100 && walker == null; i++) { Play.Run("wait 1"); walker = Play.Game.enemyHandler.enemiesArray.FirstOrDefault(); }
+		Func<string> tap = () => { Vector3 p = Camera.main.WorldToScreenPoint(walker.transform.position); return "tap " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y); };
+		Play.Run(tap(), tap(), tap(), tap());
+		Node last = walker.path.GetPathNodes().Last();
+		Func<float> left = () => { Vector2 end = walker.ApplyScale(last.gridX, last.gridY); return Mathf.Abs(end.x - walker.transform.localPosition.x) + Mathf.Abs(end.y - walker.transform.localPosition.y); };
+		float before = left(), now = before;
+		for (int i = 0; i < 1000 && !(walker.pathID == walker.path.GetPathNodes().Count - 1 && now - (before - now) < 30); i++) { before = now; Play.Run("wait 1"); now = left(); }
+		screen = Play.Run(tap(), "wait 1", "screen");
+		Assert.Equal(walker.path.GetPathNodes().Count, walker.pathID);
+		Assert.DoesNotContain(walker, Play.Game.enemyHandler.enemiesArray);
+		Assert.Equal("14 / 15", Shown(screen, "Battle Screen/Enemies Text"));
+		Assert.Equal(1, GameplayStats.achievementStats.lastTileCreepKill);
+		Assert.Equal(1, GameplayStats.achievementStats.creepsReachedChest);
+
 		// Wave 10 reached (as the Play button goes there): its boss walks at the boss speed and,
 		// at the chest, drops the player back to wave 9.
 		WaveHandler waves = Play.Game.waveHandler;
