@@ -234,18 +234,23 @@ namespace UnityEngine
 			return !c.destroyed && c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled);
 		}
 
-		public static void Frame()
+		static void StartPending()
 		{
-			inFrame = true;
-			Time.time += Time.deltaTime;
-			Input.BeginFrame();
-
 			foreach (MonoBehaviour b in behaviours.ToArray()) {
 				if (b.awoken && !b.started && Running(b)) {
 					b.started = true;
 					Send(b, "Start");
 				}
 			}
+		}
+
+		public static void Frame()
+		{
+			inFrame = true;
+			Time.time += Time.deltaTime;
+			Input.BeginFrame();
+
+			StartPending();
 
 			Physics2D.MouseEvents();
 
@@ -266,6 +271,8 @@ namespace UnityEngine
 				if (!Step(c)) { routines.Remove(c); }
 			}
 
+			// The engine starts an object before its first physics step, so one made this frame is started here.
+			StartPending();
 			Physics2D.Triggers();
 
 			foreach (var entry in destroyQueue.ToArray()) {
