@@ -355,7 +355,7 @@ public class Enemy : MonoBehaviour
 		targetX = _pos.x;
 		targetY = _pos.y;
 
-		Vector2 targetPos = GridUtils.GridPosToPos (new Vector2 (targetX, targetY));
+		Vector2 targetPos = new Vector2 (targetX, targetY);
 		artContainer.localEulerAngles = Utils_ValueTween.RotateToEulers (transform.localPosition, artContainer.rotation, targetPos, 3);
 	}
 

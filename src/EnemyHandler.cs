@@ -351,7 +351,7 @@ public class EnemyHandler : MonoBehaviour
             return;
         }
 
-        // Spawning stops while clearing; ClearEnemy turns it back on when the live list is empty.
+        // Spawning stops while clearing; ClearEnemy turns it back on with the last enemy cleared.
         waveHandler.spawningDisabled = true;
 
         float totalClearTime = 1f;
@@ -366,7 +366,7 @@ public class EnemyHandler : MonoBehaviour
 
         // The enemy nearest the end is cleared at once; the rest go through BeginClearing.
         Enemy firstEnemyish = GetClosestEnemyToEndNode(newList);
-        ClearEnemy(firstEnemyish, giveCoins);
+        ClearEnemy(firstEnemyish, giveCoins, newList.Count == 1);
         newList.Remove(firstEnemyish);
 
         // don't do anything when there are no enemies
@@ -388,7 +388,7 @@ public class EnemyHandler : MonoBehaviour
         {
             Enemy enemy = GetClosestEnemyToEndNode(enemies);
 
-            ClearEnemy(enemy, giveCoins);
+            ClearEnemy(enemy, giveCoins, enemies.Count == 1);
 
             enemies.Remove(enemy);
             if (enemies.Count > 0)
@@ -404,7 +404,8 @@ public class EnemyHandler : MonoBehaviour
     /// </summary>
     /// <param name="enemy">Enemy.</param>
     /// <param name="giveCoins">If set to <c>true</c> give coins.</param>
-    private void ClearEnemy(Enemy enemy, bool giveCoins)
+    /// <param name="last">True for the last enemy of the cleared wave.</param>
+    private void ClearEnemy(Enemy enemy, bool giveCoins, bool last)
     {
         // Calls Enemy.KillEnemy directly, so enemiesKilled and the kill target are not changed.
         enemy.forcedKill = true;
@@ -423,9 +424,8 @@ public class EnemyHandler : MonoBehaviour
                 item.isLeftoverCoin = true;
             }
         }
-        // Runs after every single clear, so spawning resumes whenever the live list is empty at
-        // this point.
-        if (enemiesArray.Count == 0)
+        // Spawning resumes once the last enemy of the cleared wave is gone.
+        if (last)
         {
             waveHandler.spawningDisabled = false;
         }
@@ -454,8 +454,9 @@ public class EnemyHandler : MonoBehaviour
         for (int i = enemiesArray.Count - 1; i >= 0; i--) {
             // make sure this object isn't null
             if (enemiesArray [i] == null) {
-                // A null entry ends the pass for this frame.
-                break;
+                // A null entry is dropped and the pass goes on with the rest.
+                enemiesArray.RemoveAt (i);
+                continue;
             }
 
             // UpdateClass can invoke callbacks that change this list, hence the bounds check

@@ -350,7 +350,7 @@ public class Gameplay : MonoBehaviour {
 	public void LoadGameplay() {
 		if (File.Exists(Application.persistentDataPath + "/gameInfo.dat")) {
 			BinaryFormatter bf = new BinaryFormatter();
-			FileStream file = File.Open(Application.persistentDataPath + "/gameInfo.dat", FileMode.Open);
+			using FileStream file = File.Open(Application.persistentDataPath + "/gameInfo.dat", FileMode.Open);
 			saveData = (SaveData)bf.Deserialize(file);
 			saveData.CheckData();
 
@@ -384,7 +384,7 @@ public class Gameplay : MonoBehaviour {
 		int days = (currentDateTime.Date - logoutTime.Date).Days;
 
 		if (days < 0) {
-			return null;
+			return new IdleStats();
 		}
 
 		float seconds = 0;
@@ -449,9 +449,6 @@ public class Gameplay : MonoBehaviour {
 
 				//..WAVE DONE
 				if (enemiesRemaining <= 0) {
-					//Calculate coin amounts per wave
-					coinAmount += CalculationUtils.CalculateEnemyCoins(wave) * enemies;
-
 					wave++;
 					enemies = waveHandler.GetEnemiesThisWave(wave);
 					enemyHealth = CalculationUtils.CalculateEnemyHealth(wave);

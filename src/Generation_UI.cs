@@ -135,22 +135,25 @@ public class Generation_UI : MonoBehaviour {
 	}
     
 	private void DeletePath() {
-		if (pathsGenerated[pathID] == null) { return; }
+		if (pathID >= pathsGenerated.Count || pathsGenerated[pathID] == null) { return; }
 		map.DeletePath(pathsGenerated[pathID]);
 		pathID--;
+		if (pathID < 0) {
+			pathID = 0;
+		}
 		map.UpdatePaths();
 	}
 
 	private void Update() {
 		if (Input.GetKeyUp(KeyCode.LeftArrow)) {
-			// Right arrow has no upper clamp, so pathID can run past the end of pathsGenerated.
 			pathID--;
 			if (pathID < 0) {
 				pathID = 0;
 			}
 		}
 
-		if (Input.GetKeyUp(KeyCode.RightArrow)) {
+		// The right arrow stops at the last path.
+		if (Input.GetKeyUp(KeyCode.RightArrow) && pathID < pathsGenerated.Count - 1) {
 			pathID++;
 		}
 
@@ -189,7 +192,7 @@ public class Generation_UI : MonoBehaviour {
 		}
 
 		// Move Start
-		if(clickID == 0) {
+		if(clickID == 0 && pathID < pathsGenerated.Count) {
 			// The old start node's flag is cleared before the start moves, so two nodes are never
 			// marked as start.
 			map.grid.nodeArray[(int)pathsGenerated[pathID].pathData.startPos.x, (int)pathsGenerated[pathID].pathData.startPos.y].isStartNode = false;
@@ -197,10 +200,11 @@ public class Generation_UI : MonoBehaviour {
 		}
 
 		// Move End / Toggle Required Point
-		if (clickID == 1) {
+		if (clickID == 1 && pathID < pathsGenerated.Count) {
 			// Holding LeftControl moves the end; otherwise a right click toggles a required point
 			// on a walkable, non-terminal node.
 			if (Input.GetKey(KeyCode.LeftControl)) {
+				map.grid.nodeArray[(int)pathsGenerated[pathID].pathData.endPos.x, (int)pathsGenerated[pathID].pathData.endPos.y].isEndNode = false;
 				pathsGenerated[pathID].pathData.endPos = new Vector2(xPos, yPos);
 			}
 			else if (pathsGenerated[pathID].pathData.requiredPoints.IndexOf(new Vector2(xPos, yPos)) > -1) {

@@ -134,9 +134,10 @@ public class Map : MonoBehaviour
     }
 
     /// <summary>
-    /// Only drops the route from the list. Node isPath flags are not touched here.
+    /// Drops the route from the list and clears its tiles' isPath flags.
     /// </summary>
     public void DeletePath(Pathfinding_Path path) {
+        path.RemovePath();
         pathsGenerated.Remove(path);
     }
 
@@ -303,7 +304,8 @@ public class Map : MonoBehaviour
 
     /// <summary>
     /// Path tiles take sprites from this list in scan order (x outer, y inner): the nth path tile
-    /// met gets entry n. The list holds 31 entries.
+    /// met gets entry n. The list holds 31 entries; later path tiles get the sprite that their
+    /// neighbours give.
     /// </summary>
     public void RefreshTiles()
     {
@@ -365,7 +367,7 @@ public class Map : MonoBehaviour
               
                 if (reference.gridNode.isPath)
                 {
-                    reference.SetMaterial(newMaterials[count]);
+                    reference.SetMaterial(count < newMaterials.Count ? newMaterials[count] : currentMaterial);
 
                     count++;
                 }
@@ -531,7 +533,8 @@ public class Map : MonoBehaviour
         // condition.
         pathString = System.Text.RegularExpressions.Regex.Replace(pathString, @"\s+", "");
 
-        do {
+        // A level saved with no paths holds only ";".
+        while (pathString.Length > 1) {
 
             // Remove the current substring from the string to parse and find the start point
             grab_col_start = pathString.IndexOf(";")+1;
@@ -543,7 +546,6 @@ public class Map : MonoBehaviour
 
             pathString = pathString.Substring(grab_col_end);
         }
-        while (pathString.Length != 1);
         
         //Start process, first get everything we got on our maps.
         for (int i = 0; i< pathDataArray.Count; i ++)

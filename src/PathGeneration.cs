@@ -72,7 +72,7 @@ public class PathGeneration
                 
                 if (openSet[i].fCost < currentNode.fCost || openSet[i].fCost == currentNode.fCost)
                 {
-                    if (openSet[i].hCost < currentNode.hCost)
+                    if (openSet[i].fCost < currentNode.fCost || openSet[i].hCost < currentNode.hCost)
                     {
                         currentNode = openSet[i];
                     }

@@ -18,6 +18,8 @@ public class Projectile : MonoBehaviour {
 	float bulletX, bulletY, differenceX, differenceY, totalDifference;
 	Vector2 speed;
 	float targetX, targetY;
+	// Set by the first hit, so a projectile that touches two enemies in one step hits once.
+	bool hit;
 	
 	[Header ("SOUNDS")]
 	public AudioClip[] hitSounds;
@@ -98,7 +100,7 @@ public class Projectile : MonoBehaviour {
 	}
 	
 	void OnTriggerEnter2D (Collider2D collider) {
-		if (collider && collider.tag == "Enemy") {
+		if (!hit && collider && collider.tag == "Enemy") {
 			Enemy enemy = collider.GetComponent<Enemy> ();
 	
 			for (int i = 0; i < enemy.enemyTraits.Count; i++) {
@@ -107,6 +109,7 @@ public class Projectile : MonoBehaviour {
 					return;
 			}
 			
+			hit = true;
 			HitEnemy (enemy);
 		}
 	}

@@ -103,13 +103,14 @@ public class ShopSlot : MonoBehaviour {
 
     public void UpdateSlot(float currentCoinAmount)
     {
-        // Enabling first and then disabling when the slot is short of coins means the state flips
-        // back as soon as coins suffice.
-        EnableSlot();
-
+        // Disabled while short of coins, enabled as soon as coins suffice.
         if (slotItem != null && currentCoinAmount < slotItem.GetComponent<ShopItem>().itemCost)
         {
             DisableSlot();
+        }
+        else
+        {
+            EnableSlot();
         }
     }
 

@@ -141,10 +141,9 @@ public class Tower : GridObject
     {
         SetGridPosition(gridPos);
         Vector3 eig = transform.FindChild("Base").localEulerAngles;
-        // Each call adds another 90 degrees to the current angle rather than setting a fixed
-        // angle. A loaded tower goes through this twice: once from SetupClass and once from
-        // LoadTower.
-        eig.z += 90;
+        // A fixed angle, so a loaded tower, which comes here from SetupClass and LoadTower, faces
+        // the same way.
+        eig.z = 90;
         transform.FindChild("Base").localEulerAngles = eig;
     }
 
@@ -189,11 +188,14 @@ public class Tower : GridObject
 
     public virtual void UpdateTargeting()
     {
-        // A target that has left range loses its death callback, so OnTargetDeath no longer fires
-        // for an enemy this tower stopped tracking.
-        if (target && enemiesInRange.IndexOf(target) == -1)
+        // The current target loses its death callback, re-added below to the target picked, so
+        // OnTargetDeath fires once and only for an enemy this tower tracks.
+        if (target)
         {
             target.OnDeathCallbacks.Remove(OnTargetDeath);
+        }
+        if (target && enemiesInRange.IndexOf(target) == -1)
+        {
             enemiesInRange.Remove(target);
             target = null;
         }

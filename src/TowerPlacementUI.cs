@@ -154,11 +154,12 @@ public class TowerPlacementUI
         if (GridUtils.PosOutOfBounds(gridPos) || gameplay.map.tileArray[(int)gridPos.x, (int)gridPos.y].GetComponent<Tile>().gridNode.isPath || gameplay.towerHandler.GetTowerAtPosition(gridPos))
         {
             placementTower.SetPosition(previousPos, true);
+            gridPos = placementTower.gridPos;
         }
 
         Tile tile = null;
 
-        // The tile is looked up from the position captured at release.
+        // The tile is looked up from the release position, or the one reverted to.
         if (!GridUtils.PosOutOfBounds(gridPos))
         {
             tile = gameplay.map.tileArray[(int)gridPos.x, (int)gridPos.y].GetComponent<Tile>();

@@ -58,6 +58,11 @@ public class UpgradeUI : MonoBehaviour {
 
     void Update()
     {
+        // Coins change while the panel is open, so the upgrade button follows them.
+        if (selectedTower != null)
+        {
+            UpdateButton();
+        }
         UpdateText();
     }
 

@@ -146,11 +146,11 @@ public class WaveHandler : MonoBehaviour {
     }
 
     private void StartWave() {
-        // A wave ahead of waveReached is clamped by calling SetWave, which starts the wave again
-        // itself; this call then goes on and runs the rest as well.
+        // A wave ahead of waveReached is clamped by calling SetWave, which starts the wave itself.
         if (waveReached != -1) {
             if (waveID > waveReached) {
                 SetWave(waveReached);
+                return;
             }
         }
         gameplay.SaveGameplay();
@@ -202,9 +202,8 @@ public class WaveHandler : MonoBehaviour {
 
         int resetEnemyCountWave = GetResetEnemyCountWave();
         // Wave numbers wrap every resetEnemyCountWave waves. With START 10, INCREMENT 5 and RESET
-        // 5 the divisor is 1-2 = -1, so the loop condition is already true for any wave of 0 or
-        // more.
-        while (compareResetID > resetEnemyCountWave) {
+        // 5 the divisor is 1-2 = -1, and a divisor under 1 never wraps.
+        while (resetEnemyCountWave > 0 && compareResetID > resetEnemyCountWave) {
             compareResetID -= resetEnemyCountWave;
         }
 

@@ -173,6 +173,9 @@ public class EditTests
 		Play.Run("click " + Panel + "Sell Button", "click " + Sell + "Button_Cancel", "wait 120");
 		Assert.Equal(2, Play.Game.towerHandler.towerArray.Count);
 		Assert.Equal(43, Play.Game.coinAmount);
+		// Coins from the tower ad, collected while the panel is open, make the upgrade affordable.
+		Play.Run(ToBattle, "click Canvas/Bonus/Bonus Ad Tower/ad_button", ToEdit, "tap 340 1260", "wait 120");
+		Assert.DoesNotContain("is not interactable", Play.Run("click " + Panel + "Upgrade Button"));
 		Play.NoExceptions();
 	}
 

@@ -147,14 +147,14 @@ public class MetaTests
 		Play.Run("click Canvas/Generic/Main/Collect Coins/Button");
 		Vector3 tower = FirstTower().transform.position;
 
-		Assert.Contains("Collect Coins/Amount_Text = \"90\"", screen);
+		Assert.Contains("Collect Coins/Amount_Text = \"45\"", screen);
 		Assert.Contains(Play.log, line => line.Contains("(Away for 360"));
 		Assert.True(enemyStayed);
 		Assert.Equal(10, Play.Game.enemyHandler.coinArray.Count(c => Vector2.Distance(c.transform.position, tower) < 100));
 		Assert.False(Active("Canvas/Generic/Main/Collect Coins"));
 		Assert.False(Play.Game.gamePaused);
 		Play.Run("wait 120");
-		Assert.True(Play.Game.coinAmount >= coins + 90 - 0.01f);
+		Assert.True(Play.Game.coinAmount >= coins + 45 - 0.01f);
 		Play.NoExceptions();
 	}
 

@@ -83,6 +83,12 @@ public class RuleTests
 
 		Assert.Contains(grid.nodeArray[2, 4], path.GetPathNodes());
 		Assert.All(path.GetPathNodes(), n => Assert.True(n.walkable));
+
+		// The shortest way round four blockers, not the one nearest the end first.
+		grid.Setup(7, 7);
+		foreach (var (x, y) in new[] { (6, 5), (5, 1), (3, 0), (5, 5) }) { grid.nodeArray[x, y].walkable = false; }
+		path.SetupPath(new PathData { startPos = new Vector2(5, 0), endPos = new Vector2(6, 6) }, grid, () => { }, () => { });
+		Assert.Equal(10, path.GetPathNodes().Count);
 	}
 
 	[Fact]
@@ -110,6 +116,9 @@ public class RuleTests
 		Assert.Equal(15, waves.GetEnemiesThisWave(1));
 		Assert.Equal(60, waves.GetEnemiesThisWave(10));
 		Assert.Equal(15, waves.GetEnemiesThisWave(11));
+		// RESET under START: no wrap.
+		waves.enemiesPerWave_RESET = 5;
+		Assert.Equal(20, waves.GetEnemiesThisWave(2));
 	}
 
 	[Fact]

@@ -164,8 +164,10 @@ public class StartTests
 		for (int i = 0; i < 50 && Shown(screen, "Battle Screen/Enemies Text") == "15 / 15"; i++) { screen = Play.Run(Tap(Enemies(screen)[0]), "screen"); }
 		Assert.Equal("14 / 15", Shown(screen, "Battle Screen/Enemies Text"));
 
-		// The next enemy walks to the chest: wave 1 starts again, its kill forgotten.
+		// The next enemy walks to the chest: wave 1 starts again, its kill forgotten, and nothing
+		// spawns while the enemies left are cleared.
 		for (int i = 0; i < 100 && Shown(screen, "Battle Screen/Enemies Text") == "14 / 15"; i++) { screen = Play.Run("wait 10", "screen"); }
+		Assert.True(Play.Game.waveHandler.spawningDisabled);
 		Assert.Equal("15 / 15", Shown(screen, "Battle Screen/Enemies Text"));
 		Assert.Equal("Wave 1", Shown(screen, "Battle Screen/Wave Text"));
 		Assert.Equal(1, GameplayStats.achievementStats.creepsReachedChest);
@@ -280,11 +282,16 @@ public class StartTests
 		AssertRoute(path, 0, 3, 6, 3);
 		Assert.Equal(7, path.GetPathNodes().Count);
 
-		// The arrows pick the route that clicks edit; Escape deletes it.
-		Play.Run("key RightArrow", "key LeftArrow", "tap " + At(0, 2));
+		// The arrows pick the route that clicks edit, within the routes; Escape deletes it, and
+		// clicks then change no route. A level saved with none loads.
+		Play.Run("key LeftArrow", "key RightArrow", "tap " + At(0, 2));
 		AssertRoute(path, 0, 2, 6, 3);
-		Play.Run("key Escape");
-		Assert.Empty(GameObject.Find("Path Editor").GetComponent<Map>().GetPathsGenerated());
+		Play.Run("key Escape", "tap " + At(0, 3), "key Escape", "key S");
+		Map map = GameObject.Find("Path Editor").GetComponent<Map>();
+		Assert.Empty(map.GetPathsGenerated());
+		Assert.DoesNotContain(map.grid.nodeArray.Cast<Node>(), n => n.isPath);
+		map.LoadMap();
+		Assert.Empty(map.GetPathsGenerated());
 		Play.NoExceptions();
 	}
 }
